@@ -24,8 +24,9 @@ namespace MoriMaker
         {
             fnt = new Font("ＭＳ Ｐゴシック", 12);
             // Two spaces minus one isolates a single space width without the fixed padding
-            // TextRenderer adds; offsetWidth is that padding.
-            spaceWidth = TextRenderer.MeasureText("  ", fnt).Width - TextRenderer.MeasureText(" ", fnt).Width;
+            // TextRenderer adds; offsetWidth is that padding. A character follows the spaces, as
+            // some renderers leave trailing spaces unmeasured.
+            spaceWidth = TextRenderer.MeasureText("  a", fnt).Width - TextRenderer.MeasureText(" a", fnt).Width;
             offsetWidth = TextRenderer.MeasureText(" ", fnt).Width - spaceWidth;
             bSpaceWidth = TextRenderer.MeasureText("　", fnt).Width - offsetWidth;
             textHeight = TextRenderer.MeasureText(" ", fnt).Height;
