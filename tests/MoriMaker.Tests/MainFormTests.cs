@@ -85,7 +85,7 @@ namespace MoriMaker.Tests
             string file = Path.Combine(dir, "out.txt");
             string stub = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../stubs/shutdown"));
             // Runs the stand-in first on PATH and keeps what it prints.
-            File.WriteAllText(Path.Combine(dir, "shutdown"), "#!/bin/sh\nexec " + stub + " \"$@\" > " + dir + "/said\n");
+            File.WriteAllText(Path.Combine(dir, "shutdown"), "#!/bin/sh\n" + stub + " \"$@\" > " + dir + "/part && mv " + dir + "/part " + dir + "/said\n");
             Process.Start("chmod", "+x " + dir + "/shutdown").WaitForExit();
             string path = Environment.GetEnvironmentVariable("PATH");
             Environment.SetEnvironmentVariable("PATH", dir + ":" + path);
