@@ -218,7 +218,7 @@ namespace MoriMaker
                     rec = new Rectangle(allPoints[idx].X, y, textSize.Width, textSize.Height);
                     idx++;
                 } while (ret.Keys.Any(x => (x.IntersectsWith(rec))) && (idx < allPoints.Length));
-                if (idx >= allPoints.Length) break;
+                if (ret.Keys.Any(x => (x.IntersectsWith(rec)))) break;
                 ret.Add(rec, baseText[bIdx]);
                 bIdx++;
                 if (bIdx >= baseText.Length) break;

@@ -73,7 +73,7 @@ namespace MoriMaker.Tests
             {
                 DrawV(form, "abcdefgh");
                 form.Timer_Tick(null, EventArgs.Empty);
-                Assert.Equal("a\n　b　　 e\n　　c d", form.resultBox.Text);
+                Assert.Equal("a　　　　f\n　b　　 e\n　　c d", form.resultBox.Text);
             }
         }
 
@@ -106,7 +106,7 @@ namespace MoriMaker.Tests
                 Application.Idle -= idle;
                 Environment.SetEnvironmentVariable("PATH", path);
             }
-            Assert.Equal("a\n　b　　 e\n　　c d", File.ReadAllText(file));
+            Assert.Equal("a　　　　f\n　b　　 e\n　　c d", File.ReadAllText(file));
             for (int i = 0; i < 50 && !File.Exists(dir + "/said"); i++) System.Threading.Thread.Sleep(100);
             Assert.Equal("shutdown: /s /t 0\n", File.ReadAllText(dir + "/said"));
         }

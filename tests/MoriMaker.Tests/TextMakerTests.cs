@@ -23,6 +23,13 @@ namespace MoriMaker.Tests
         }
 
         [Fact]
+        public void DistanceModePlacesACharacterOnTheLastPoint()
+        {
+            Assert.Equal("a　　b", new TextMaker().GetText(null, new[] { new Point(0, 0), new Point(42, 0) }, "ab", 20));
+            Assert.Equal("a", new TextMaker().GetText(null, new[] { new Point(0, 0) }, "a", 20));
+        }
+
+        [Fact]
         public void TextOfLineBreaksOnlyGivesNothing()
         {
             Point[] path = { new Point(0, 0), new Point(30, 0) };
