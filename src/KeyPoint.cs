@@ -9,30 +9,30 @@ namespace MoriMaker
     /// </summary>
     class KeyPoint
     {
-        public const int r = 5;
+        public const int Radius = 5;
         public static readonly Size PointSize = new Size(10, 10);
         private Point location;
         private bool isSelected;
-        private const double max = double.MaxValue / 2;
-        private const double min = double.MinValue / 2;
-        private double rd;
+        private const double radianMax = double.MaxValue / 2;
+        private const double radianMin = double.MinValue / 2;
+        private double radian;
         private const double magniMax = 10;
         private const double magniMin = 0.1;
         private double magni;
 
         private Rectangle locationRec;
 
-        private Point rotatedPt = Point.Empty;
+        private Point translatedPt = Point.Empty;
         public Point Location
         {
             // While selected, reads and writes go to the pending point, so a drag moves only the
-            // preview until ComitTranslate runs.
-            get { return (isSelected)? this.rotatedPt : this.location; }
+            // preview until CommitTranslate runs.
+            get { return (isSelected)? this.translatedPt : this.location; }
             set
             {
                 if (this.IsSelected)
                 {
-                    this.rotatedPt = value;
+                    this.translatedPt = value;
                 }
                 else
                 {
@@ -48,13 +48,13 @@ namespace MoriMaker
             {
                 // Entering selection seeds the pending point from the committed one; leaving it
                 // commits, so clearing the flag must go through this setter.
-                if (!this.isSelected && value != false)
+                if (!this.isSelected && value)
                 {
-                    this.rotatedPt = this.location;
+                    this.translatedPt = this.location;
                 }
                 else if (this.IsSelected && !value)
                 {
-                    ComitTranslate();
+                    CommitTranslate();
                 }
                 this.isSelected = value;
             }
@@ -82,32 +82,32 @@ namespace MoriMaker
 
         public Rectangle GetRectangle()
         {
-            // Centres the hit box on the point, which assumes r is half of PointSize.
-            this.locationRec.X = Location.X - r;
-            this.locationRec.Y = Location.Y - r;
+            // Centres the hit box on the point, which assumes Radius is half of PointSize.
+            this.locationRec.X = Location.X - Radius;
+            this.locationRec.Y = Location.Y - Radius;
             return this.locationRec;
         }
 
-        public void Rotate(Point pt, double r)
+        public void Rotate(Point pt, double dRadian)
         {
             if (!IsSelected) return;
             // Angle accumulates in radians from the committed location, so each call rotates the
             // original point by the total angle rather than compounding rounding error.
-            if (min < this.rd + r && this.rd + r < max) this.rd += r;
+            if (radianMin < this.radian + dRadian && this.radian + dRadian < radianMax) this.radian += dRadian;
             // A pending zoom is baked into the committed location first, because rotation and zoom
             // are both measured from that location and cannot be held at once.
             if (this.magni != 1)
             {
                 InitializeZoom();
-                this.location = this.rotatedPt;
+                this.location = this.translatedPt;
             }
-            double targetX = (location.X - pt.X);
-            double targetY = (location.Y - pt.Y);
-            double centerX = targetX * Math.Cos(this.rd) - targetY * Math.Sin(this.rd);
-            double centerY = targetX * Math.Sin(this.rd) + targetY * Math.Cos(this.rd);
+            double offsetX = (location.X - pt.X);
+            double offsetY = (location.Y - pt.Y);
+            double rotatedX = offsetX * Math.Cos(this.radian) - offsetY * Math.Sin(this.radian);
+            double rotatedY = offsetX * Math.Sin(this.radian) + offsetY * Math.Cos(this.radian);
             // Truncation toward zero, so a result of -0.7 becomes 0, not -1.
-            rotatedPt.X = (int)(centerX + pt.X);
-            rotatedPt.Y = (int)(centerY + pt.Y);
+            translatedPt.X = (int)(rotatedX + pt.X);
+            translatedPt.Y = (int)(rotatedY + pt.Y);
         }
 
         public void Zoom(Point basePt, double dmag)
@@ -118,18 +118,18 @@ namespace MoriMaker
             if (KeyPoint.magniMin < this.magni + dmag && this.magni + dmag < KeyPoint.magniMax) this.magni += dmag;
             // Mirrors Rotate: a pending rotation is committed before scaling starts from a factor
             // of the current magni.
-            if (this.rd != 0)
+            if (this.radian != 0)
             {
                 InitializeRotate();
-                this.location = this.rotatedPt;
+                this.location = this.translatedPt;
             }
-            rotatedPt.X = (int)((location.X - basePt.X) * this.magni) + basePt.X;
-            rotatedPt.Y = (int)((location.Y - basePt.Y) * this.magni) + basePt.Y;
+            translatedPt.X = (int)((location.X - basePt.X) * this.magni) + basePt.X;
+            translatedPt.Y = (int)((location.Y - basePt.Y) * this.magni) + basePt.Y;
         }
 
-        public void ComitTranslate()
+        public void CommitTranslate()
         {
-            this.location = this.rotatedPt;
+            this.location = this.translatedPt;
             InitializeZoom();
             InitializeRotate();
         }
@@ -141,7 +141,7 @@ namespace MoriMaker
 
         private void InitializeRotate()
         {
-            this.rd = 0;
+            this.radian = 0;
         }
 
         public static Point operator + (KeyPoint kp1, KeyPoint kp2)
