@@ -16,7 +16,7 @@ namespace MoriMaker
         private Font fnt;
         private int spaceWidth;
         private int offsetWidth;
-        private int bSpaceWidth;
+        private int fullSpaceWidth;
         private int textHeight;
         private Dictionary<int,string> spaceWidthDic;
 
@@ -28,24 +28,24 @@ namespace MoriMaker
             // some renderers leave trailing spaces unmeasured.
             spaceWidth = TextRenderer.MeasureText("  a", fnt).Width - TextRenderer.MeasureText(" a", fnt).Width;
             offsetWidth = TextRenderer.MeasureText(" ", fnt).Width - spaceWidth;
-            bSpaceWidth = TextRenderer.MeasureText("　", fnt).Width - offsetWidth;
+            fullSpaceWidth = TextRenderer.MeasureText("　", fnt).Width - offsetWidth;
             textHeight = TextRenderer.MeasureText(" ", fnt).Height;
             spaceWidthDic = new Dictionary<int, string>();
         }
 
         /// <summary>
-        /// Rounds to the nearest multiple with halves going up: roundInt(17, 10) is 20,
-        /// roundInt(14, 10) is 10. Negative inputs do not round symmetrically.
+        /// Rounds to the nearest multiple with halves going up: RoundInt(17, 10) is 20,
+        /// RoundInt(14, 10) is 10. Negative inputs do not round symmetrically.
         /// </summary>
-        private static int roundInt(int i,int ri)
+        private static int RoundInt(int value,int unit)
         {
-            if ((i % ri) >= (ri/2))
+            if ((value % unit) >= (unit/2))
             {
-                return ((i / ri) * ri) + ri;
+                return ((value / unit) * unit) + unit;
             }
             else
             {
-                return (i / ri) * ri;
+                return (value / unit) * unit;
             }
         }
 
@@ -54,7 +54,7 @@ namespace MoriMaker
             return Math.Sqrt((p1.X - p2.X) * (p1.X - p2.X) + (p1.Y - p2.Y) * (p1.Y - p2.Y));
         }
 
-        private static double GetRootLength(Point[] p,int idx1,int idx2)
+        private static double GetRouteLength(Point[] p,int idx1,int idx2)
         {
             double ret = 0;
             // The i < p.Length bound still lets p[i + 1] be read at the last index, so idx2 must
@@ -80,20 +80,20 @@ namespace MoriMaker
             return string.Join( "", Enumerable.Range(1, num).Select( x => value).ToArray());
         }
 
-        private static string GetSpace(int space,int bspace,int width)
+        private static string GetSpace(int space,int fullSpace,int width)
         {
             // Fills with full-width spaces, then one extra space chosen from the remainder
-            // measured in half-space units. For example with bspace 12, space 6 and width 29: two
+            // measured in half-space units. For example with fullSpace 12, space 6 and width 29: two
             // full-width spaces, remainder 5, no half-space, doubled remainder 10 is at least 6,
             // so one half-width space is added.
-            int bNum = width / bspace;
-            string bStr = "".PadLeft(bNum, '　');
-            int otherNum = width % bspace;
-            int numOther = otherNum / space;
-            int decimalO = (otherNum - (numOther * space)) * 2;
-            if(decimalO < space && numOther == 0) return bStr;
-            if (numOther == 1 && decimalO < space || numOther == 0 && decimalO >= space) return bStr + " ";
-            return bStr + "　";
+            int fullNum = width / fullSpace;
+            string fullStr = "".PadLeft(fullNum, '　');
+            int remainder = width % fullSpace;
+            int spaceNum = remainder / space;
+            int doubledRemainder = (remainder - (spaceNum * space)) * 2;
+            if(doubledRemainder < space && spaceNum == 0) return fullStr;
+            if (spaceNum == 1 && doubledRemainder < space || spaceNum == 0 && doubledRemainder >= space) return fullStr + " ";
+            return fullStr + "　";
         }
 
         public string GetText(Graphics g,Point[] allPoints, string baseText)
@@ -125,7 +125,7 @@ namespace MoriMaker
             if (baseText == "") return "";
             try
             {
-                Dictionary<Rectangle, char> charMap = GetMap(allPoints, baseText, separate);
+                Dictionary<Rectangle, char> charMap = GetMapDistance(allPoints, baseText, separate);
                 return GetTranslateText(charMap);
             }
             catch (Exception)
@@ -163,7 +163,7 @@ namespace MoriMaker
                     }
                 }
 
-                string value = GetSpace(spaceWidth, bSpaceWidth, item.Key.X - currentWidth) + item.Value.ToString();
+                string value = GetSpace(spaceWidth, fullSpaceWidth, item.Key.X - currentWidth) + item.Value.ToString();
                 sb.Append(value);
                 // Tracks the rendered width of what was written, not the target X, so measuring
                 // drift carries into the next gap.
@@ -197,7 +197,7 @@ namespace MoriMaker
             return ret;
         }
 
-        private Dictionary<Rectangle, char> GetMap(Point[] allPoints, string baseText,int separate)
+        private Dictionary<Rectangle, char> GetMapDistance(Point[] allPoints, string baseText,int separate)
         {
             Dictionary<Rectangle, char> ret = new Dictionary<Rectangle, char>();
             int bIdx = 0;
@@ -210,11 +210,11 @@ namespace MoriMaker
                 double length = 0;
                 // Walks the path until separate pixels are covered. At idx 0 the loop body never
                 // runs, so the first character goes on the first point.
-                for(;length < separate && (0 < idx && idx < allPoints.Length -1) ;length += GetRootLength(allPoints,idx,idx +1),idx++){}
+                for(;length < separate && (0 < idx && idx < allPoints.Length -1) ;length += GetRouteLength(allPoints,idx,idx +1),idx++){}
                 if (idx >= allPoints.Length) break;
                 do
                 {
-                    int y = roundInt(allPoints[idx].Y, textHeight);
+                    int y = RoundInt(allPoints[idx].Y, textHeight);
                     rec = new Rectangle(allPoints[idx].X, y, textSize.Width, textSize.Height);
                     idx++;
                 } while (ret.Keys.Any(x => (x.IntersectsWith(rec))) && (idx < allPoints.Length));
