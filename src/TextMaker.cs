@@ -106,10 +106,6 @@ namespace MoriMaker
                 Dictionary<Rectangle, char> charMap = GetMapFitRow(allPoints, baseText);
                 return GetTranslateText(charMap);
             }
-            catch (Exception)
-            {
-                throw;
-            }
             finally
             {
                 // The font is disposed after one call, so each instance can produce text only
@@ -127,10 +123,6 @@ namespace MoriMaker
             {
                 Dictionary<Rectangle, char> charMap = GetMapDistance(allPoints, baseText, separate);
                 return GetTranslateText(charMap);
-            }
-            catch (Exception)
-            {
-                throw;
             }
             finally
             {
@@ -192,7 +184,7 @@ namespace MoriMaker
                         bIdx++;
                     }
                 }
-                if (!(idx < allPoints.Length) || bIdx >= baseText.Length) break;
+                if (bIdx >= baseText.Length) break;
             }
             return ret;
         }
